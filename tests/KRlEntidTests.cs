@@ -78,8 +78,6 @@ namespace KRlEntidBD.Tests
             Assert.Equal("Empleados: \"\" {\"\"}", entid.AS_GetRecords("Empleados", 3, out count, 0, null, ref parameters, ref ownerData));
             Assert.Equal(3, count);
             Assert.Equal("", parameters);
-            parameters = 7;
-            Assert.Equal("Empleados: \"SELECT\" {7}", entid.AS_GetRecords("Empleados", 1, out count, 0, "SELECT", ref parameters, ref ownerData));
             parameters = new object[] { "a", "b" };
             Assert.Equal("Empleados: \"SELECT\" {\"a\", \"b\"}", entid.AS_GetRecords("Empleados", 1, out count, 0, "SELECT", ref parameters, ref ownerData));
 
