@@ -28,10 +28,15 @@ namespace AppServer
             return value == null ? "null" : value is string ? "\"" + value + "\"" : Convert.ToString(value);
         }
 
+        void Log(string operation, params object[] args)
+        {
+            Console.WriteLine("[{0}/{1}] {2}({3})", user, company, operation, string.Join(", ", args.Select(Show)));
+        }
+
         // Writes the call's line to the console and refuses it until the session has logged in.
         void Call(string operation, params object[] args)
         {
-            Console.WriteLine("[{0}/{1}] {2}({3})", user, company, operation, string.Join(", ", args.Select(Show)));
+            Log(operation, args);
             if (user == null)
                 throw new FaultException("Debe iniciar sesion antes de llamar a " + operation);
         }
@@ -44,7 +49,7 @@ namespace AppServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Console.WriteLine("[{0}/{1}] ProgramLogin({2})", user, company, Show(pDataIN[0]));
+            Log("ProgramLogin", pDataIN[0]);
             string password;
             if (Users.TryGetValue(Convert.ToString(pDataIN[0]), out password) && password == Convert.ToString(pDataIN[1]))
             {
@@ -60,7 +65,7 @@ namespace AppServer
 
         public DateTime BuscarFechaServidor()
         {
-            Console.WriteLine("[{0}/{1}] BuscarFechaServidor()", user, company);
+            Log("BuscarFechaServidor");
             return DateTime.Now;
         }
 
