@@ -73,8 +73,9 @@ namespace KRlEntidBD
         }
 
         /// <summary>
-        /// On a communication error or timeout, reconnects and retries once; a second failure
-        /// escapes the handler as the raw WCF exception, not a COMException.
+        /// On a communication error, reconnects and retries once; a second failure escapes the
+        /// handler as the raw WCF exception, not a COMException. A timeout is not retried, since
+        /// the server may already have applied the delta, and reaches COM with the inactivity message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -101,14 +102,9 @@ namespace KRlEntidBD
                 else
                     return ret_val;
             }
-            catch (System.TimeoutException )
+            catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                ret_val = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (ret_val == null)
-                    return System.DBNull.Value;
-                else
-                    return ret_val;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception exc)
             {
@@ -117,8 +113,8 @@ namespace KRlEntidBD
         }
 
         /// <summary>
-        /// Retries once after reconnecting, like AS_ApplyUpdates. Params always comes back as an
-        /// empty string, and any value the service writes back into it is dropped.
+        /// Retries once after reconnecting on a communication error or timeout. Params always comes
+        /// back as an empty string, and any value the service writes back into it is dropped.
         /// </summary>
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
@@ -547,14 +543,10 @@ namespace KRlEntidBD
                 pDataOUT = OwnerData;
                 return ret;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                Object[] VarParams = (Object[])pDataIN;
-                Object[] OwnerData;
-                int ret = com.EjecutarSQL(VarParams, out OwnerData, out pStError);
-                pDataOUT = OwnerData;
-                return ret;
+                // The server may already have run the statement, so it is not sent again.
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception exc)
             {

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Xunit;
@@ -45,6 +47,45 @@ namespace KRlEntidBD.Tests
         {
             host.Abort();
             host = AppServer.Program.Open(port);
+        }
+
+        /// <summary>
+        /// Holds the stand-in server's call for a second after keeping its line, so the client's
+        /// timeout runs out while the server is still doing the call.
+        /// </summary>
+        class SlowConsole : StringWriter
+        {
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                System.Threading.Thread.Sleep(1000);
+            }
+        }
+
+        /// <summary>
+        /// Runs call on a new logged-in channel whose timeout is shorter than the server's answer,
+        /// checks that it fails with the inactivity text and returns how often the server got it.
+        /// </summary>
+        int TimesSentAfterTimeout(string operation, Action call)
+        {
+            object data;
+            string error;
+            entid.Set_Appserver("localhost", port.ToString());
+            Login(out data, out error);
+            IContextChannel channel = (IContextChannel)typeof(KRlEntid).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(entid);
+            channel.OperationTimeout = TimeSpan.FromMilliseconds(300);
+            TextWriter stdout = Console.Out;
+            SlowConsole console = new SlowConsole();
+            Console.SetOut(console);
+            try
+            {
+                Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => call()).Message);
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+            return System.Text.RegularExpressions.Regex.Matches(console.ToString(), operation + "\\(").Count;
         }
 
         [Fact]
@@ -120,6 +161,10 @@ namespace KRlEntidBD.Tests
             RestartHost();
             int count;
             Assert.Equal("Empleados: \"SELECT\" {\"1\"}", entid.AS_GetRecords("Empleados", 2, out count, 0, "SELECT", ref parameters, ref ownerData));
+
+            // A call that timed out may already have been done by the server: it is not sent again.
+            Assert.Equal(1, TimesSentAfterTimeout("AS_ApplyUpdates", () => entid.AS_ApplyUpdates("Nomina", "delta", 0, out count, ref ownerData)));
+            Assert.Equal(1, TimesSentAfterTimeout("EjecutarSQL", () => entid.EjecutarSQL(new object[] { "UPDATE" }, out data, out error)));
         }
 
         [Fact]
