@@ -58,12 +58,15 @@ namespace KRlEntidBD
 
         /// <summary>
         /// Stores the arguments for later reconnects and replaces the channel; the previous channel
-        /// is neither closed nor aborted here.
+        /// is aborted first, so a reconnect does not leave it open.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
 
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKRlEntidWCF>(valueA, valueB).Channel;
         }
