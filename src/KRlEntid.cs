@@ -472,8 +472,7 @@ namespace KRlEntidBD
             {
                 Object[] VarParams;
                 VarParams = (Object[])pDataIN;
-                int ret = com.GenerarRMT(VarParams);
-                return ret;
+                return com.GenerarRMT(VarParams);
             }
             catch (System.ServiceModel.FaultException ex)
             {
