@@ -318,9 +318,9 @@ namespace KRlEntidBD
                 // p_data_in must be an object[]; any other value throws InvalidCastException,
                 // which reaches COM as a COMException.
                 Object[] VarParams = (Object[])p_data_in;
-                Object[] OwnerData;
-                int ret = com.ProgramLogin(VarParams, out OwnerData, out p_txtError);
-                p_data_out = OwnerData;
+                Object[] DataOUT;
+                int ret = com.ProgramLogin(VarParams, out DataOUT, out p_txtError);
+                p_data_out = DataOUT;
                 return ret;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -358,9 +358,9 @@ namespace KRlEntidBD
                 VarParams = (Object[])pDataIN;
             try
             {
-                Object[] OwnerData;
-                int ret = com.Generic(VarParams, out OwnerData);
-                pDataOUT = OwnerData;
+                Object[] DataOUT;
+                int ret = com.Generic(VarParams, out DataOUT);
+                pDataOUT = DataOUT;
                 return ret;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -444,9 +444,9 @@ namespace KRlEntidBD
             {
                 Object[] VarParams;
                 VarParams = (Object[])pArrPrograma;
-                Object[] OwnerData;
-                com.BuscarPathProgramaArreglo(VarParams, pStParams, pStTipUsua, pStCodUsua, out OwnerData);
-                pDataOUT = OwnerData;
+                Object[] DataOUT;
+                com.BuscarPathProgramaArreglo(VarParams, pStParams, pStTipUsua, pStCodUsua, out DataOUT);
+                pDataOUT = DataOUT;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -527,9 +527,9 @@ namespace KRlEntidBD
             {
                 Object[] VarParams;
                 VarParams = (Object[])pDataIN;
-                Object[] OwnerData;
-                int ret = com.EjecutarSQL(VarParams, out OwnerData, out pStError);
-                pDataOUT = OwnerData;
+                Object[] DataOUT;
+                int ret = com.EjecutarSQL(VarParams, out DataOUT, out pStError);
+                pDataOUT = DataOUT;
                 return ret;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -540,9 +540,9 @@ namespace KRlEntidBD
             {
                 InicializaServer();
                 Object[] VarParams = (Object[])pDataIN;
-                Object[] OwnerData;
-                int ret = com.EjecutarSQL(VarParams, out OwnerData, out pStError);
-                pDataOUT = OwnerData;
+                Object[] DataOUT;
+                int ret = com.EjecutarSQL(VarParams, out DataOUT, out pStError);
+                pDataOUT = DataOUT;
                 return ret;
             }
             catch (System.TimeoutException ex)
